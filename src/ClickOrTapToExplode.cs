@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The raycast hit test needs a collider on this object.
@@ -8,8 +9,11 @@ public class ClickOrTapToExplode : MonoBehaviour
 {
     void Update()
     {
-        // Only touches are read, so a mouse click does not trigger this.
-        foreach (Touch t in Input.touches)
+        // A left mouse click is read as a tap at the mouse position.
+        List<Touch> touches = new List<Touch>(Input.touches);
+        if (Input.GetMouseButtonDown(0))
+            touches.Add(new Touch { phase = TouchPhase.Began, position = Input.mousePosition });
+        foreach (Touch t in touches)
         {
             // On touch or click we shoot a ray to see if it hit the collider of the gameObject and explode it
             if (t.phase == TouchPhase.Began)

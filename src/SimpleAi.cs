@@ -118,7 +118,6 @@ public class SimpleAi : MonoBehaviour
     void DestroyFun(GameObject g, float scaleVal)
     {
 
-        AiballPower.text = "" + ballpower;
         Flowers.Remove(g.gameObject);
         m_Rigidbody.mass += scaleVal;
         Destroy(g.GetComponent<Rigidbody>());
@@ -274,6 +273,7 @@ public class SimpleAi : MonoBehaviour
                 DestroyFun(other.gameObject, 0.13f);
                 ballpower += 0.07f;
             }
+            AiballPower.text = "" + ballpower;
         }
     }
 }

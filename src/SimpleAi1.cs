@@ -121,7 +121,6 @@ public class SimpleAi1 : MonoBehaviour
     }
     void DestroyFun(GameObject g, float scaleVal)
     {
-        AiballPower.text = "" + ballpower;
         Flowers.Remove(g.gameObject);
         m_Rigidbody.mass += scaleVal;
         Destroy(g.GetComponent<Rigidbody>());
@@ -248,6 +247,7 @@ public class SimpleAi1 : MonoBehaviour
                 DestroyFun(other.gameObject, 0.13f);
                 ballpower += 0.07f;
             }
+            AiballPower.text = "" + ballpower;
         }
 
     }

@@ -109,7 +109,6 @@ public class SimpleAi2 : MonoBehaviour
 
     void DestroyFun(GameObject g, float scaleVal)
     {
-        AiballPower.text = string.Empty + ballpower;
         Flowers.Remove(g.gameObject);
         m_Rigidbody.mass += scaleVal;
         Destroy(g.GetComponent<Rigidbody>());
@@ -251,6 +250,7 @@ public class SimpleAi2 : MonoBehaviour
                     ballpower += 0.07f;
                 }
             }
+            AiballPower.text = string.Empty + ballpower;
         }
     }
 

@@ -111,7 +111,6 @@ public class SimpleAi3 : MonoBehaviour
 
     void DestroyFun(GameObject g, float scaleVal)
     {
-        AiballPower.text = string.Empty + ballpower;
         Flowers.Remove(g.gameObject);
         m_Rigidbody.mass += scaleVal;
         Destroy(g.GetComponent<Rigidbody>());
@@ -253,6 +252,7 @@ public class SimpleAi3 : MonoBehaviour
                     ballpower += 0.07f;
                 }
             }
+            AiballPower.text = string.Empty + ballpower;
         }
     }
 

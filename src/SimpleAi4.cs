@@ -89,7 +89,6 @@ public class SimpleAi4 : MonoBehaviour {
 
 
 	void DestroyFun(GameObject g, float scaleVal) {
-		AiballPower.text = string.Empty + ballpower;
 		// Only Flowers loses the entry; AllObjects keeps it and relies on the tag filter.
 		Flowers.Remove (g.gameObject);
 
@@ -232,6 +231,7 @@ public class SimpleAi4 : MonoBehaviour {
 				DestroyFun (other.gameObject, 0.13f);
 				ballpower += 0.07f;
 			}
+			AiballPower.text = string.Empty + ballpower;
 		}
 	}
 }

@@ -122,9 +122,6 @@ namespace UnityStandardAssets.Vehicles.Ball
 		}
 
 		void DestroyFun(GameObject g, float scaleVal) {
-			// This shows power from before the absorption, because callers add to ballpower after
-			// this returns.
-			powerText.text = string.Empty + ballpower;
 			m_Rigidbody.mass += scaleVal;
 			// Rigidody false
 			Destroy (g.GetComponent<Rigidbody> ());
@@ -189,6 +186,8 @@ namespace UnityStandardAssets.Vehicles.Ball
 				DestroyFun(other.gameObject, 0.13f);
 				ballpower += 0.07f;
 			}
+			// Written after the branches, so the label shows the power the absorption raised.
+			powerText.text = string.Empty + ballpower;
 		}
 			
 	}
