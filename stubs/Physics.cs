@@ -97,14 +97,23 @@ namespace UnityEngine
             }
 
             List<Collider> colliders = Engine.Live<Collider>().FindAll(c => c.enabled);
+            colliders.Sort((a, b) => a.id.CompareTo(b.id));
+            int count = colliders.Count;
+            bool[] moving = new bool[count];
+            float[] radius = new float[count];
+            for (int i = 0; i < count; i++)
+            {
+                moving[i] = colliders[i].GetComponent<Rigidbody>() != null;
+                radius[i] = colliders[i].worldRadius;
+            }
             List<(Collider, Collider)> begun = new List<(Collider, Collider)>();
             HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
-            foreach (Collider a in colliders)
-                foreach (Collider b in colliders)
+            for (int i = 0; i < count; i++)
+                for (int j = i + 1; j < count; j++)
                 {
-                    if (a.id >= b.id || a.gameObject == b.gameObject) continue;
-                    if (a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null) continue;
-                    if (Vector3.Distance(a.transform.position, b.transform.position) >= a.worldRadius + b.worldRadius) continue;
+                    Collider a = colliders[i], b = colliders[j];
+                    if (!moving[i] && !moving[j] || a.gameObject == b.gameObject) continue;
+                    if (Vector3.Distance(a.transform.position, b.transform.position) >= radius[i] + radius[j]) continue;
                     touching.Add((a, b));
                     if (!contacts.Contains((a, b))) begun.Add((a, b));
                 }
