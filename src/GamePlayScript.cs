@@ -137,7 +137,7 @@ public class GamePlayScript : MonoBehaviour
         // still sees every child inside the loop.
         int childs = Player.transform.GetChild(0).transform.childCount;
 
-        GameObject bparti = Instantiate(BlastParticles, this.transform.position, Quaternion.identity);
+        GameObject bparti = Instantiate(BlastParticles, Player.transform.position, Quaternion.identity);
 
         blinking = true;
         StartCoroutine(ReLife(bparti));

@@ -55,7 +55,7 @@ public class SimpleAi : MonoBehaviour
     }
     void FixedUpdate()
     {
-        if (target.gameObject.tag != "Untagged")
+        if (target != null && target.gameObject.tag != "Untagged")
         {
             var m_Direction = (target.transform.position - transform.position).normalized;
             m_Rigidbody.velocity = m_Direction * speed;
@@ -144,7 +144,7 @@ public class SimpleAi : MonoBehaviour
     {
         int total = Ball.SelectedBall.transform.childCount;
         Debug.LogError("Caught : " + total);
-        for (int i = 0; i < total; i++)
+        for (int i = total - 1; i >= 0; i--)
         {
             Ball.SelectedBall.transform.GetChild(i).gameObject.AddComponent<Rigidbody>();
             Ball.SelectedBall.transform.GetChild(i).gameObject.GetComponent<Collider>().enabled = true;
@@ -182,6 +182,7 @@ public class SimpleAi : MonoBehaviour
             _myRend.enabled = _myState;
             yield return new WaitForSeconds(0.25f);
         }
+        _myRend.enabled = true;
     }
 
     IEnumerator ReLife(GameObject blastparti)

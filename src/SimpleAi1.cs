@@ -58,7 +58,7 @@ public class SimpleAi1 : MonoBehaviour
     }
     void FixedUpdate()
     {
-        if (target.gameObject.tag != "Untagged")
+        if (target != null && target.gameObject.tag != "Untagged")
         {
             var m_Direction = (target.transform.position - transform.position).normalized;
             m_Rigidbody.velocity = m_Direction * speed;
@@ -149,7 +149,7 @@ public class SimpleAi1 : MonoBehaviour
     {
         int total = Ball.SelectedBall.transform.childCount;
         Debug.LogError("Caught : " + total);
-        for (int i = 0; i < total; i++)
+        for (int i = total - 1; i >= 0; i--)
         {
             Ball.SelectedBall.transform.GetChild(i).gameObject.AddComponent<Rigidbody>();
             Ball.SelectedBall.transform.GetChild(i).gameObject.GetComponent<Collider>().enabled = true;

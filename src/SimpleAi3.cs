@@ -58,7 +58,7 @@ public class SimpleAi3 : MonoBehaviour
     void FixedUpdate()
     {
 
-        if (target.gameObject.tag != "Untagged")
+        if (target != null && target.gameObject.tag != "Untagged")
         {
             Vector3 dir = (target.transform.position - transform.position).normalized;
             m_Rigidbody.velocity = dir * speed;
@@ -143,7 +143,7 @@ public class SimpleAi3 : MonoBehaviour
 
         Debug.LogError("Caught : " + childs);
 
-        for (int i = 0; i < childs; i++)
+        for (int i = childs - 1; i >= 0; i--)
         {
             Ball.SelectedBall.transform.GetChild(i).gameObject.AddComponent<Rigidbody>();
             Ball.SelectedBall.transform.GetChild(i).gameObject.GetComponent<Collider>().enabled = true;

@@ -68,7 +68,7 @@ public class SimpleAi4 : MonoBehaviour {
 	/// are searched first and AllObjects only when no Flowers remain. Velocity is set directly each
 	/// step, so speed 0 during ReLife holds the ball still.
 	/// </summary>
-	void FixedUpdate() {		if (target.gameObject.tag == "Untagged") {			if (!find) {				target = GetClosestEnemy(Flowers);				if(target == null)					target = GetClosestEnemy (AllObjects);				find = true;			} else {				target = GetClosestEnemy(Flowers);				if(target == null)					target = GetClosestEnemy (AllObjects);							}		} else {			Vector3 newvelocity = (target.transform.position - transform.position).normalized;			m_Rigidbody.velocity = newvelocity * speed;			transform.LookAt(target, Vector3.up);		}	}
+	void FixedUpdate() {		if (target == null || target.gameObject.tag == "Untagged") {			if (!find) {				target = GetClosestEnemy(Flowers);				if(target == null)					target = GetClosestEnemy (AllObjects);				find = true;			} else {				target = GetClosestEnemy(Flowers);				if(target == null)					target = GetClosestEnemy (AllObjects);							}		} else {			Vector3 newvelocity = (target.transform.position - transform.position).normalized;			m_Rigidbody.velocity = newvelocity * speed;			transform.LookAt(target, Vector3.up);		}	}
 
 	bool find;
 	/// <summary>
@@ -121,7 +121,7 @@ public class SimpleAi4 : MonoBehaviour {
 	void DestroyBall() {
 		int totalCount = UnityStandardAssets.Vehicles.Ball.Ball.SelectedBall.transform.childCount;
 		Debug.LogError ("Caught : " + totalCount);
-		for (var i = 0; i < totalCount; i++) {
+		for (var i = totalCount - 1; i >= 0; i--) {
 			UnityStandardAssets.Vehicles.Ball.Ball.SelectedBall.transform.GetChild (i).gameObject.AddComponent <Rigidbody>();
 			UnityStandardAssets.Vehicles.Ball.Ball.SelectedBall.transform.GetChild (i).gameObject.GetComponent<Collider> ().enabled = true;
 			UnityStandardAssets.Vehicles.Ball.Ball.SelectedBall.transform.GetChild (i).transform.parent = null;

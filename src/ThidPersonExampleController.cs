@@ -48,6 +48,7 @@ public class ThidPersonExampleController : MonoBehaviour
 
 			// Rotate the character
 			_transform.forward = movement;
+			movement *= MovementSpeed;
 		}
 
 		// Apply gravity

@@ -296,6 +296,21 @@ public class GameTests
     }
 
     [Fact]
+    public void RivalsWithNoSmallObjectsHeadForTheOtherObjects()
+    {
+        GamePlayScript game = GameScene.Load();
+        GameObject none = new GameObject("None");
+        game.Ball1.GetComponent<SimpleAi1>().SmallObjects = none;
+        game.Ball2.GetComponent<SimpleAi2>().SmallObjects = none;
+        game.Ball3.GetComponent<SimpleAi3>().SmallObjects = none;
+        game.Ball4.GetComponent<SimpleAi4>().SmallObjects = none;
+        Engine.Run(3.2f);
+        Assert.DoesNotContain(Debug.logs, log => log.StartsWith("Exception"));
+        SimpleAi4 ai = game.Ball4.GetComponent<SimpleAi4>();
+        Assert.Same(ai.parentObj.transform, ai.target.parent);
+    }
+
+    [Fact]
     public void StrongerPlayerBlastsARivalBackToItsSpawn()
     {
         GamePlayScript game = GameScene.Load();
@@ -337,7 +352,7 @@ public class GameTests
         Text killText = game.Ball2.GetComponent<SimpleAi2>().killText;
         Assert.Equal("你刚刚被击败了 " + GamePlayScript.secondname, killText.text);
         Assert.True(piece == null);
-        Assert.NotNull(Object.FindObjectOfType<DestroyAfterTime>());
+        Near(new Vector3(0, 0.5f, -20), Object.FindObjectOfType<DestroyAfterTime>().transform.position);
         Near(new Vector3(0, 0.5f, -20), game.Player.transform.position);
         Engine.Run(0.25f);
         Assert.Contains(game.Positions, p => Vector3.Distance(p.transform.position, game.Player.transform.position) < 0.01f);

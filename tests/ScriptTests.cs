@@ -101,7 +101,7 @@ public class ScriptTests
         Assert.Equal("Flower", late.tag);
         Engine.Run(5);
         Assert.Equal(2, ai.speed);
-        Assert.True(ai.enabled);
+        Assert.True(ai.enabled && look.enabled);
     }
 
     [Fact]
@@ -167,7 +167,7 @@ public class ScriptTests
 
         Input.axes["Vertical"] = 1;
         Engine.Run(0.5f);
-        Assert.Equal(0.5f, character.transform.position.x, 2);
+        Assert.Equal(10 * 0.5f, character.transform.position.x, 2);
         Assert.Equal(0, character.transform.position.z, 3);
         Assert.Equal(1, character.transform.forward.x, 3);
         Assert.Equal(0.5f, character.transform.position.y, 3);

@@ -38,8 +38,8 @@ namespace UnityStandardAssets.Vehicles.Ball
         private void Update()
         {
             // Get the axis and jump input.
-            float h = Input.GetAxis("Horizontal");
-            float v = Input.GetAxis("Vertical");
+            float h = CrossPlatformInputManager.GetAxis("Horizontal");
+            float v = CrossPlatformInputManager.GetAxis("Vertical");
             jump = CrossPlatformInputManager.GetButton("Jump");
 
             // calculate move direction
