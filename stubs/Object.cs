@@ -170,12 +170,7 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>()
-        {
-            foreach (Component c in components)
-                if (c is T found && !c.destroyed) return found;
-            return default(T);
-        }
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
         internal Component GetComponent(Type type)
         {
