@@ -12,8 +12,8 @@ using UnityEngine.SceneManagement;
 public class GamePlayScript : MonoBehaviour
 {
     /// <summary>
-    /// Awake draws four indices with Random.Range(0, 20), so this needs at least 20 entries. Draws
-    /// are independent, so opponents can share a name.
+    /// Awake draws four indices over the whole array. Draws are independent, so opponents can share
+    /// a name.
     /// </summary>
     string[] names = new string[] { "ご变冷的心﹌", "雾漫", "给你最好的我丶", "丶___薄凉少年", "墨小颜", "傻瓜@", "人狗殊途", "零点1°的孤单", "雪落、影碎", "叼花硬汉", "是你说的要走！", "一生的恋情^ō^", "暖光！", "ぅ化骨绵掌", "天生我才必有用/", "今后。知足。", "走枪", "ヾ殇灬痛§", "糜烂づ", "情如曲过" };
 
@@ -198,7 +198,7 @@ public class GamePlayScript : MonoBehaviour
         }
         else
         {
-            PlayerNameText.text = string.Empty + PlayerPrefs.GetString("PlayerName");
+            PlayerNameText.text = PlayerPrefs.GetString("PlayerName");
         }
 
 
@@ -206,30 +206,30 @@ public class GamePlayScript : MonoBehaviour
 
         isGameStart = isGameComplete = false;
 
-        int randomindex = Random.Range(0, 20);
-        Ai1.text = string.Empty + names[randomindex];
-        Ai1Screen.text= string.Empty + names[randomindex];
+        int randomindex = Random.Range(0, names.Length);
+        Ai1.text = names[randomindex];
+        Ai1Screen.text= names[randomindex];
         firstname = names[randomindex];
 
-        randomindex = Random.Range(0, 20);
-        Ai2.text = string.Empty + names[randomindex];
-        Ai2Screen.text = string.Empty + names[randomindex];
-        secondname = names[randomindex]; ;
+        randomindex = Random.Range(0, names.Length);
+        Ai2.text = names[randomindex];
+        Ai2Screen.text = names[randomindex];
+        secondname = names[randomindex];
          
-        randomindex = Random.Range(0, 20);
-        Ai3.text = string.Empty + names[randomindex];
-        Ai3Screen.text = string.Empty + names[randomindex];
+        randomindex = Random.Range(0, names.Length);
+        Ai3.text = names[randomindex];
+        Ai3Screen.text = names[randomindex];
         thirdname = names[randomindex];
 
-        randomindex = Random.Range(0, 20);
-        Ai4.text = string.Empty + names[randomindex];
-        Ai4Screen.text = string.Empty + names[randomindex];
+        randomindex = Random.Range(0, names.Length);
+        Ai4.text = names[randomindex];
+        Ai4Screen.text = names[randomindex];
         fourthname = names[randomindex];
         
 
         // One index picks the spawn set for all five balls. It is kept in the field so
         // ResetPos1..4 reuse it.
-        rand = UnityEngine.Random.Range(0, 5);
+        rand = Random.Range(0, 5);
         print("Random : " + rand);
        
         Player.transform.position = Positions[rand].transform.position;

@@ -96,7 +96,7 @@ namespace UnityStandardAssets.Vehicles.Ball
 		void Update () {
 			if (totalTime > 0 && GamePlayScript.isGameStart) {
 				totalTime -= Time.deltaTime;
-				timeText.text = string.Empty + ToMinuteSeconds (totalTime);
+				timeText.text = ToMinuteSeconds (totalTime);
 			}
 
 			// isGameComplete makes GameOver run only once, even though this check repeats every
