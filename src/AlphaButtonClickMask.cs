@@ -54,8 +54,8 @@ public class AlphaButtonClickMask : MonoBehaviour, ICanvasRaycastFilter{
 		Vector2 normalizeTexturePoint = new Vector2(_image.sprite.rect.x + (normalizePoint.x *_image.sprite.rect.width), _image.sprite.rect.y + (normalizePoint.y * _image.sprite.rect.height));
 		
 		// Divide by the full texture size, because the sprite may be one region of a larger atlas.
-		normalizeTexturePoint.x = normalizeTexturePoint.x / (float) _image.sprite.texture.width;
-		normalizeTexturePoint.y = normalizeTexturePoint.y / (float) _image.sprite.texture.height;
+		normalizeTexturePoint.x = normalizeTexturePoint.x / _image.sprite.texture.width;
+		normalizeTexturePoint.y = normalizeTexturePoint.y / _image.sprite.texture.height;
 		
 		//I use GetPixelBilinear and not GetPixel here to get a smooth point, but in most cases any function would work equelly good
 		return (_image.sprite.texture.GetPixelBilinear(normalizeTexturePoint.x,normalizeTexturePoint.y).a > 0.1f);

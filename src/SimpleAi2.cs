@@ -154,7 +154,7 @@ public class SimpleAi2 : MonoBehaviour
         int childs = transform.childCount;
 
         print("Total Childs : " + childs);
-        GameObject blastparti = Instantiate(BlastParticles, transform.position, Quaternion.identity) as GameObject;
+        GameObject blastparti = Instantiate(BlastParticles, transform.position, Quaternion.identity);
         blinking = true;
         StartCoroutine(ReLife(blastparti));
     }
