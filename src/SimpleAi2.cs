@@ -29,14 +29,14 @@ public class SimpleAi2 : MonoBehaviour
     {
         PlayerPoints = Aiscore2 = 0;
         inActive = false;
-        int childs, childs1;
+        int childs, parentChilds;
         childs = SmallObjects.transform.childCount;
         for (int i = 0; i < childs; i++)
         {
             Flowers.Add(SmallObjects.transform.GetChild(i).gameObject);
         }
-        childs1 = parentObj.transform.childCount;
-        for (int i = 0; i < childs1; i++)
+        parentChilds = parentObj.transform.childCount;
+        for (int i = 0; i < parentChilds; i++)
         {
             AllObjects.Add(parentObj.transform.GetChild(i).gameObject);
         }
