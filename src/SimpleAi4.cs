@@ -68,7 +68,24 @@ public class SimpleAi4 : MonoBehaviour {
 	/// are searched first and AllObjects only when no Flowers remain. Velocity is set directly each
 	/// step, so speed 0 during ReLife holds the ball still.
 	/// </summary>
-	void FixedUpdate() {		if (target == null || target.gameObject.tag == "Untagged") {			if (!find) {				target = GetClosestEnemy(Flowers);				if(target == null)					target = GetClosestEnemy (AllObjects);				find = true;			} else {				target = GetClosestEnemy(Flowers);				if(target == null)					target = GetClosestEnemy (AllObjects);							}		} else {			Vector3 newvelocity = (target.transform.position - transform.position).normalized;			m_Rigidbody.velocity = newvelocity * speed;			transform.LookAt(target, Vector3.up);		}	}
+	void FixedUpdate() {
+		if (target == null || target.gameObject.tag == "Untagged") {
+			if (!find) {
+				target = GetClosestEnemy(Flowers);
+				if(target == null)
+					target = GetClosestEnemy (AllObjects);
+				find = true;
+			} else {
+				target = GetClosestEnemy(Flowers);
+				if(target == null)
+					target = GetClosestEnemy (AllObjects);
+			}
+		} else {
+			Vector3 newvelocity = (target.transform.position - transform.position).normalized;
+			m_Rigidbody.velocity = newvelocity * speed;
+			transform.LookAt(target, Vector3.up);
+		}
+	}
 
 	bool find;
 	/// <summary>
@@ -81,7 +98,18 @@ public class SimpleAi4 : MonoBehaviour {
 		Vector3 currentPos = transform.position;
 		foreach ( var t in enemies )
 		{	
-			if(t.gameObject != null) {				float dist = (t.transform.position - currentPos).sqrMagnitude;				if (dist < minDist && t.gameObject.tag != "Untagged") {					if (t.gameObject.tag == "Untagged") {						GetClosestEnemy (Flowers);						print("Untaggeddddd");					} else {						minDist = dist;						tMin = t.transform;						find = false;					}				}
+			if(t.gameObject != null) {
+				float dist = (t.transform.position - currentPos).sqrMagnitude;
+				if (dist < minDist && t.gameObject.tag != "Untagged") {
+					if (t.gameObject.tag == "Untagged") {
+						GetClosestEnemy (Flowers);
+						print("Untaggeddddd");
+					} else {
+						minDist = dist;
+						tMin = t.transform;
+						find = false;
+					}
+				}
 			}
 		}
 		return tMin;
